@@ -1,9 +1,7 @@
 using System;
-using Word = Microsoft.Office.Interop.Word;
-using ValuePRO_Office_Plugin_Library.Common;
-using ValuePRO_Office_Plugin_Library.Model;
-using ValuePRO_Office_Plugin_Library.Synchronization;
-using ValuePRO_Office_Plugin_Library.Helpers;
+using ElbeZo_Office_Plugin_Library.Common;
+using ElbeZo_Office_Plugin_Library.Model;
+using ElbeZo_Office_Plugin_Library.Synchronization;
 
 namespace DorveRo.Common
 {

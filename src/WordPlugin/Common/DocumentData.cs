@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Tools;
+using Newtonsoft.Json;
 using ElbeZo_Office_Plugin_Library.Common;
 using ElbeZo_Office_Plugin_Library.Model;
 using ElbeZo_Office_Plugin_Library.UI.ViewModel;
@@ -204,9 +205,34 @@ namespace DorveRo.Common {
             JobId = jobId;
             TemplateId = templateId;
             Document = document;
+            cardNumberFormatMode = Essential.GetCardNumberFormatMode(jobId);
             if (DocumentHelper.ReadDocumentProperty(document, "VPDel2").ToLower() == "true") {
                 VPDel2 = true;
             }
+        }
+
+        /// <summary>
+        /// Re-evaluates the conditional bookmarks of a VPDel2 document and keeps their states ("s") in the
+        /// document variable "MetaBookmarks"; the first run reads the bookmarks and their fields from it.
+        /// </summary>
+        public void UpdateMetaBookmarks(bool firstRun) {
+            if (!VPDel2) {
+                return;
+            }
+            if (firstRun) {
+                MetaBookmarks = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, string>>>(DocumentHelper.GetVariable(Document, "MetaBookmarks") ?? "{}");
+                bookmarkFields.Clear();
+                foreach (var bookmark in MetaBookmarks) {
+                    var condition = bookmark.Value["c"];
+                    var fieldName = condition.Split(condition.IndexOf('_') > -1 ? '_' : ' ')[0];
+                    var field = FieldFactory.GetField(fieldName, bookmark.Key.StartsWith("VPRptDel") ? bookmark.Value["keyid"] : null, JobId);
+                    if (field != null) {
+                        bookmarkFields[bookmark.Key] = new Tuple<FieldBase, string>(field, field.Value);
+                    }
+                }
+            }
+            CheckBookmarks(firstRun);
+            DocumentHelper.SetVariable(Document, "MetaBookmarks", JsonConvert.SerializeObject(MetaBookmarks));
         }
 
         private string GetRepeatBlockTable(string tableName) {

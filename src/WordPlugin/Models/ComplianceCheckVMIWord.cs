@@ -2,7 +2,6 @@ using System.Linq;
 using ElbeZo_Office_Plugin_Library.Common;
 using ElbeZo_Office_Plugin_Library.Model;
 using ElbeZo_Office_Plugin_Library.UI;
-using ElbeZo_Office_Plugin_Library.UI.QAWindow.View;
 using ElbeZo_Office_Plugin_Library.UI.QAWindow.View.Categories;
 using ElbeZo_Office_Plugin_Library.UI.ViewModel;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using ElbeZo_Office_Plugin_Library.Common;
 using ElbeZo_Office_Plugin_Library.UI.EditPanel.ViewModel;
-using DorveRo.UI;
 
 namespace DorveRo.Models {
     public class EditPanelVMIWord : EditPanelVM {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using Microsoft.Office.Interop.Word;
 using Newtonsoft.Json;
-using Prism.Mvvm;
 using ElbeZo_Office_Plugin_Library.Common;
 using ElbeZo_Office_Plugin_Library.DTO;
 using ElbeZo_Office_Plugin_Library.Model;
@@ -13,7 +12,6 @@ using ElbeZo_Office_Plugin_Library.UI.EditPanel.ViewModel;
 using ElbeZo_Office_Plugin_Library.UI.Model;
 using ElbeZo_Office_Plugin_Library.UI.TreePanel.Model;
 using ElbeZo_Office_Plugin_Library.UI.ViewModel;
-using DorveRo.Helpers;
 
 namespace DorveRo.Models {
     public class TreePanelModelWord : TreePanelModel {

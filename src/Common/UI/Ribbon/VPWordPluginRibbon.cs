@@ -1,14 +1,6 @@
 using ElbeZo_Office_Plugin_Library.Common;
-using ElbeZo_Office_Plugin_Library.Model;
-using ElbeZo_Office_Plugin_Library.Model.Readers_and_Writers;
 using ElbeZo_Office_Plugin_Library.Synchronization;
 using ElbeZo_Office_Plugin_Library.UI.Ribbon;
-using ElbeZo_Office_Plugin_Library.UI.Windows;
-using DorveRo.UI.ReportsWindows;
-using DorveRo.UI.Windows;
-using DorveRo.ElbezoDB;
-using DorveRo.Word_Classes;
-using Word = Microsoft.Office.Interop.Word;
 using System.Globalization;
 using System;
 using System.Windows.Forms;
@@ -451,5 +443,36 @@ namespace DorveRo
             this.box3.PerformLayout();
             this.ResumeLayout(false);
         }
+
+        private System.ComponentModel.IContainer components = null;
+        internal MainRibbonShared shared;
+        internal Microsoft.Office.Tools.Ribbon.RibbonTab VPRibbon;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup grpMain;
+        internal Microsoft.Office.Tools.Ribbon.RibbonBox box4;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup grpJobs;
+        internal Microsoft.Office.Tools.Ribbon.RibbonBox box1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown cboOffice;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown cboValuers;
+        internal Microsoft.Office.Tools.Ribbon.RibbonSeparator separator4;
+        internal Microsoft.Office.Tools.Ribbon.RibbonBox box2;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown cboJobs;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown cboScenarios;
+        internal Microsoft.Office.Tools.Ribbon.RibbonDropDown cboTemplate;
+        internal Microsoft.Office.Tools.Ribbon.RibbonSeparator separator1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup grpView;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup group1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonGroup grpDataActivity;
+        internal Microsoft.Office.Tools.Ribbon.RibbonBox box3;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnGetJobs;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnGenerateReport;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnQA;
+        internal Microsoft.Office.Tools.Ribbon.RibbonMenu MenuStatus;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnShowHide;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnOnline;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnCredentials;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnAbout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnQASent;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnQAReceive;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton BtnUpdates;
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Word;
 using ElbeZo_Office_Plugin_Library.Common;
-using Paragraph = Microsoft.Office.Interop.Word.Paragraph;
-using Range = Microsoft.Office.Interop.Word.Range;
 using System.Reflection;
 
 namespace DorveRo.Common

@@ -1,16 +1,6 @@
 using System;
 using Microsoft.Office.Interop.Word;
-using Formatting = System.Xml.Formatting;
-using HorizontalAlignment = Microsoft.Office.Interop.Word.WdParagraphAlignment;
-using SaveFormat = Microsoft.Office.Interop.Word.WdSaveFormat;
 using ElbeZo_Office_Plugin_Library.Common;
-using ElbeZo_Office_Plugin_Library.VPMVC.Models;
-using ElbeZo_Office_Plugin_Library.CustomControls;
-using ElbeZo_Office_Plugin_Library.RestAPIManager;
-using ElbeZo_Office_Plugin_Library.VPMVC;
-using DorveRo.CustomControls;
-using DorveRo.Panels;
-using DorveRo.Ribbon;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using System.Text;
