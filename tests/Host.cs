@@ -3,6 +3,7 @@ using System.Linq;
 using DorveRo;
 using ElbeZo_Office_Plugin_Library.Common;
 using ElbeZo_Office_Plugin_Library.Model;
+using ElbeZo_Office_Plugin_Library.Synchronization;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Tools;
 using Xunit;
@@ -15,6 +16,8 @@ namespace DorveRo.Tests {
         public static readonly Application Word = new Application();
         public static readonly ThisAddIn AddIn = (ThisAddIn)AddInBase.Start(typeof(ThisAddIn).Assembly, Word);
         public static readonly MainRibbon Ribbon = Globals.Ribbons.MainRibbon;
+        /// <summary>The client that the add-in registered with the bus: calling it plays the server.</summary>
+        public static readonly BusClient Server = SyncStarter.Client;
 
         public static string LastLogLine => File.ReadLines(VPLogger.LogFile).Last();
 
