@@ -12,8 +12,7 @@ namespace DorveRo.Tests {
             Assert.Same(Host.AddIn.Ribbons.Single(), Host.Ribbon);
             Assert.Same(Host.Ribbon, Globals.Ribbons.MainRibbon);
             Assert.NotNull(Globals.Ribbons.MainRibbon.shared);
-            Assert.IsType<Common.WordClient>(Host.Server);
-            Assert.Same(Host.Server, SyncStarter.Client);
+            Assert.IsType<Common.WordClient>(SyncStarter.Client);
         }
 
         [Fact]
