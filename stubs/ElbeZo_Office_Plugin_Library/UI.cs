@@ -142,8 +142,7 @@ namespace ElbeZo_Office_Plugin_Library.UI.EditPanel.ViewModel {
 
     /// <summary>What the edit panel asks of the host application.</summary>
     public abstract class EditPanelVM {
-        protected EditPanelVM(string jobId) { JobId = jobId; }
-        public string JobId { get; }
+        protected EditPanelVM(string jobId) { }
         public EditorViewModel EditorVM { get; } = new EditorViewModel();
         public void Clear() => EditorVM.EditorModel.CurField = null;
 
@@ -167,9 +166,8 @@ namespace ElbeZo_Office_Plugin_Library.UI.QAWindow.View.Categories {
 namespace ElbeZo_Office_Plugin_Library.UI.Ribbon {
     /// <summary>The ribbon's state and command handlers; the handlers only log.</summary>
     public class MainRibbonShared {
-        public MainRibbonShared(AddInBase addIn) { AddIn = addIn; }
+        public MainRibbonShared(AddInBase addIn) { }
 
-        public AddInBase AddIn { get; }
         public bool Online { get; set; }
         public RibbonGroup GrpMain { get; set; }
         public RibbonGroup GrpJobs { get; set; }
