@@ -34,6 +34,8 @@ namespace DorveRo
 
         private DocumentData ActualDocumentData => documents.LastOrDefault(d => d.Document == Application.ActiveDocument);
 
+        private DocumentData JobDocumentData(string jobId) => documents.LastOrDefault(d => d.JobId == jobId);
+
         private void ThisAddIn_Startup(object sender, EventArgs e)
         {
             Dispatcher = new Control();
@@ -153,7 +155,7 @@ namespace DorveRo
 
         public Document GetDocumentByJobId(string jobId)
         {
-            return documents.LastOrDefault(d => d.JobId == jobId)?.Document;
+            return JobDocumentData(jobId)?.Document;
         }
 
         public TreePanelViewModel GetActualDocumentDataTreePanelViewModel()
@@ -230,7 +232,7 @@ namespace DorveRo
         /// <summary>Puts the current content control's text into its field.</summary>
         public void UpdateFieldValue(bool fromPanel, string jobId)
         {
-            DocumentData data = documents.LastOrDefault(d => d.JobId == jobId);
+            DocumentData data = JobDocumentData(jobId);
             if (data?.CurContentControl != null)
             {
                 SetFieldValue(data.CurContentControl, jobId);
@@ -249,12 +251,12 @@ namespace DorveRo
 
         public void ResetTree(string jobId, int controlCount)
         {
-            documents.LastOrDefault(d => d.JobId == jobId)?.TreePanelViewModel.Reset(controlCount);
+            JobDocumentData(jobId)?.TreePanelViewModel.Reset(controlCount);
         }
 
         public void ClearTreeSelection(string jobId)
         {
-            documents.LastOrDefault(d => d.JobId == jobId)?.TreePanelViewModel.ClearSelection();
+            JobDocumentData(jobId)?.TreePanelViewModel.ClearSelection();
         }
 
         public void ClearEditPanel()
