@@ -217,11 +217,17 @@ namespace DorveRo
                 return;
             }
             SkipControlEvents = true;
-            foreach (ContentControl control in doc.ContentControls.Cast<ContentControl>().Where(c => c.Tag == field.ID))
+            try
             {
-                control.Range.Text = value;
+                foreach (ContentControl control in doc.ContentControls.Cast<ContentControl>().Where(c => c.Tag == field.ID))
+                {
+                    control.Range.Text = value;
+                }
             }
-            SkipControlEvents = false;
+            finally
+            {
+                SkipControlEvents = false;
+            }
         }
 
         public void DoUpdateField(FieldBase field)

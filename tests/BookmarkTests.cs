@@ -46,7 +46,7 @@ namespace DorveRo.Tests {
                 ["Vacant_eq_True"] = "True", ["Vacant_eq_No"] = "False", ["Vacant_neq_No"] = "True",
                 ["Note_ctn_corner"] = "True", ["Note like 'lot'"] = "True", ["Note_nctn_corner"] = "False", ["Note_notlike_park"] = "True",
                 ["Amount_lt_2000"] = "True", ["Amount_lte_1500,5"] = "True", ["Amount_gt_1500,5"] = "False", ["Amount_gte_1500,5"] = "True",
-                ["Amount_is_1"] = "False",
+                ["Amount_is_1"] = "False", ["Note_neq"] = "True",
             };
             Document doc = Report(31, JsonConvert.SerializeObject(expected.Keys.ToDictionary(c => c, c => new Dictionary<string, string> { ["c"] = c })));
 

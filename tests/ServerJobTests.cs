@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using DorveRo.Common;
 using ElbeZo_Office_Plugin_Library.Common;
@@ -93,6 +94,10 @@ namespace DorveRo.Tests {
 
             Send("StatusID", "Int", "3");
             Assert.EndsWith("JobStatusChanged 8 3", Host.LastLogLine);
+
+            controls[valued].LockContents = true;
+            Assert.ThrowsAny<COMException>(() => Send("Valued", "Date", "2026-03-02"));
+            Assert.False(Host.AddIn.SkipControlEvents);
         }
 
         [Fact]

@@ -145,7 +145,14 @@ namespace Microsoft.Office.Interop.Word {
         public int Start { get; internal set; }
         public int End { get; internal set; }
         public int NoProofing { get; set; }
-        public string Text { get => doc.Text.Substring(Start, End - Start); set => doc.Replace(Start, End, value ?? "", this); }
+        public string Text {
+            get => doc.Text.Substring(Start, End - Start);
+            set {
+                if (doc.ContentControls.Any(c => c.LockContents && c.Range == this))
+                    throw new System.Runtime.InteropServices.COMException("The contents of this content control are locked.");
+                doc.Replace(Start, End, value ?? "", this);
+            }
+        }
         public void InsertAfter(string Text) => doc.Replace(End, End, Text, this);
         public object get_Information(WdInformation Type) => 1 + doc.Text.Take(End).Count(c => c == '\f');
     }

@@ -47,6 +47,7 @@ namespace DorveRo.Common {
                     var index = MetaBookmarks[key]["c"].IndexOf('_');
                     if (index > -1) {
                         condition = MetaBookmarks[key]["c"].Split('_');
+                        Array.Resize(ref condition, 3);
                         if (condition[2] == null) {
                             condition[2] = "";
                         }

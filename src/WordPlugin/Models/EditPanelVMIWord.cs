@@ -71,7 +71,10 @@ namespace DorveRo.Models {
         }
 
         public override void CopyCurrentRangeToClipboard() {
-            Clipboard.SetText(Globals.ThisAddIn.GetContentControlByID(EditorVM.EditorModel.CurField.CurrentContentControlId).Range.Text, TextDataFormat.Text);
+            var text = Globals.ThisAddIn.GetContentControlByID(EditorVM.EditorModel.CurField.CurrentContentControlId)?.Range?.Text;
+            if (text != null) {
+                Clipboard.SetText(text, TextDataFormat.Text);
+            }
 
         }
 
