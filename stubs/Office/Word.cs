@@ -102,6 +102,8 @@ namespace Microsoft.Office.Interop.Word {
 
         /// <summary>Replaces [start, end) with text: the edited range ends after the new text, later ranges move.</summary>
         internal void Replace(int start, int end, string text, Range edited) {
+            if (ContentControls.Any(c => c.LockContents && c.Range == edited))
+                throw new System.Runtime.InteropServices.COMException("The contents of this content control are locked.");
             Text = Text.Substring(0, start) + text + Text.Substring(end);
             foreach (var r in Ranges.Where(r => r != edited)) {
                 bool empty = r.Start == r.End;
@@ -145,14 +147,7 @@ namespace Microsoft.Office.Interop.Word {
         public int Start { get; internal set; }
         public int End { get; internal set; }
         public int NoProofing { get; set; }
-        public string Text {
-            get => doc.Text.Substring(Start, End - Start);
-            set {
-                if (doc.ContentControls.Any(c => c.LockContents && c.Range == this))
-                    throw new System.Runtime.InteropServices.COMException("The contents of this content control are locked.");
-                doc.Replace(Start, End, value ?? "", this);
-            }
-        }
+        public string Text { get => doc.Text.Substring(Start, End - Start); set => doc.Replace(Start, End, value ?? "", this); }
         public void InsertAfter(string Text) => doc.Replace(End, End, Text, this);
         public object get_Information(WdInformation Type) => 1 + doc.Text.Take(End).Count(c => c == '\f');
     }
