@@ -28,20 +28,20 @@ namespace DorveRo.Models {
 
         public override List<string> GetSortedControls(FieldBase field) {
             if (field != null) {
-                return (from o in Globals.ThisAddIn.GetAllControlsByID(field.Controls.ToList()).OrderBy(o => o.Range.Start).ToList() select o.ID ).ToList();
+                return (from o in Globals.ThisAddIn.GetAllControlsByID(field.Controls.ToList()).OrderBy(o => o.Range.Start) select o.ID).ToList();
             }
 
             return null;
         }
 
         public override int GetTotalControls(FieldBase field) {
-            var x = 0;
+            var count = 0;
 
             if (field != null) {
-                x = Globals.ThisAddIn.GetAllControlsByID(field.Controls.ToList()).Count;
+                count = Globals.ThisAddIn.GetAllControlsByID(field.Controls.ToList()).Count;
             }
 
-            return x;
+            return count;
         }
 
         public override void PlaceDragged(VPObject obj) {
@@ -70,9 +70,7 @@ namespace DorveRo.Models {
                     }
 
                     Globals.ThisAddIn.SkipControlEvents = true;
-                    string title = contentControl.Title;
-                    int index = j;
-                    ControlDisplayData controlDisplay = new ControlDisplayData(title, index, (int)contentControl.Range.get_Information(WdInformation.wdActiveEndPageNumber));
+                    ControlDisplayData controlDisplay = new ControlDisplayData(contentControl.Title, j, (int)contentControl.Range.get_Information(WdInformation.wdActiveEndPageNumber));
                     Globals.ThisAddIn.SkipControlEvents = false;
                     data.Add(controlDisplay);
                 }

@@ -36,10 +36,10 @@ namespace DorveRo.Common
             }
 
 
-            MainRibbon ribbonRibbon = Globals.Ribbons.MainRibbon;
-            ribbonRibbon.Tabs[0].RibbonUI.ActivateTab("VPRibbon");
-            ribbonRibbon.btnShowHide.Visible = true;
-            ribbonRibbon.btnShowHide.Image = Resources.Show;
+            MainRibbon ribbon = Globals.Ribbons.MainRibbon;
+            ribbon.Tabs[0].RibbonUI.ActivateTab("VPRibbon");
+            ribbon.btnShowHide.Visible = true;
+            ribbon.btnShowHide.Image = Resources.Show;
             Globals.ThisAddIn.Application.StatusBar = Resources.TextConstructingLeftRightPanels;
 
             Globals.ThisAddIn.Dispatcher.Invoke(() =>
