@@ -36,7 +36,6 @@ namespace DorveRo.Common {
             foreach (string key in bookmarkFields.Keys.ToArray()) {
                 var pair = bookmarkFields[key];
                 var field = pair.Item1;
-                var table = field.Table;
                 if (
                     (key.StartsWith("VPRptDel")
                         ? MetaBookmarks[key]["keyid"] == field.KeyId && pair.Item2 != field.Value

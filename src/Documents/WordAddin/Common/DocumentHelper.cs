@@ -88,7 +88,6 @@ namespace DorveRo.Common
                     for (int p = 1; p <= propCount; p++)
                     {
                         var item = GetPropertyValue(custProps, "Item", p);
-                        var Value = GetPropertyValue(item, "Value");
                         string Name = GetPropertyValue(item, "Name").ToString();
                         if (Name == propertyName)
                         {
