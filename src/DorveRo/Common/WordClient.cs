@@ -9,7 +9,7 @@ namespace DorveRo.Common
     {
         public override void ValuesUpdated(UpdateValueData data)
         {
-            VPLogger.Info(string.Format("SignarR Hub: \"Word\" received {0} bytes of field data", data.Size));
+            VPLogger.Info(string.Format("SignalR Hub: \"Word\" received {0} bytes of field data", data.Size));
 
             if (!bool.Parse(Settings.GetConfigValue("rtsyncenabled"))) { return; }
 
@@ -22,7 +22,7 @@ namespace DorveRo.Common
             if (data.FieldName != "StatusID")
             {
                 string CardNumberFormatMode = Essential.GetCardNumberFormatMode(jobId);
-                string field = data.FieldName.ToString();
+                string field = data.FieldName;
                 string keyValue = data.KeyValue;
                 if (data.DataType == "CheckBox")
                 {
@@ -91,7 +91,7 @@ namespace DorveRo.Common
             // Because at dynamic execution time the value may be an int, or anything else, ToStrings
             // are safer than casts; the Convert.ToDateTime and the ToNormalPercentage calls will do their
             // own work of interpreting the result
-            string formattedValue = ((string)value.ToString());
+            string formattedValue = value.ToString();
             switch (dataType)
             {
                 case "Date":
